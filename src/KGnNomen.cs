@@ -55,23 +55,28 @@ namespace KGnNomenBD
         private void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            // A result of 1 is treated as a rejected login. ProgramLogin returns 0 on a
-            // communication or timeout failure, so that case does not throw here, and the caller
-            // goes on to retry the operation.
-            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+            // A result of 1 is a rejected login. ProgramLogin returns 0 with the reason on a
+            // communication or timeout failure, so that case throws too instead of retrying the
+            // operation on a channel without a login.
+            int resultado = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
+            if (resultado == 1 || (resultado == 0 && !String.IsNullOrEmpty(g_Txterror)))
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
             }
         }
         /// <summary>
         /// Saves both values so a reconnect can build the same endpoint again. Each call replaces
-        /// the current channel with a new one.
+        /// the current channel with a new one and aborts the old one.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
             ServiceWrapper<KGnNomenBD.ServiceReference.IKGnNomenWCF> clientService = new ServiceWrapper<KGnNomenBD.ServiceReference.IKGnNomenWCF>(valueA, valueB);
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
 			com = clientService.Channel;
         }
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -148,9 +153,8 @@ namespace KGnNomenBD
             try
             {
                 object resultado = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref var_params, ref OwnerData);
-                // Params is cleared instead of receiving the array that came back, so the caller
-                // never gets var_params.
-                Params = "";
+                // Params receives the array that came back, with the provider's output parameters.
+                Params = var_params;
                 return resultado;
 
             }
@@ -162,14 +166,14 @@ namespace KGnNomenBD
             {
                 InicializaServer();
                 object resultado = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref var_params, ref OwnerData);
-                Params = "";
+                Params = var_params;
                 return resultado;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
                 object resultado = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref var_params, ref OwnerData);
-                Params = "";
+                Params = var_params;
                 return resultado;
             }
             catch(Exception ex)

@@ -89,11 +89,11 @@ public class KGnNomenTests : IDisposable
         object parameters = DBNull.Value;
         Assert.Equal("ana\nluis", GetRecords("Leer", 2, out int recsOut, null, ref parameters));
         Assert.Equal(2, recsOut);
-        Assert.Equal("", parameters);
+        Assert.Equal(new object[] { "" }, parameters);
         parameters = new object[] { "p" };
         Assert.Equal("ana\nanabel", GetRecords("Leer", -1, out recsOut, "ana", ref parameters));
         Assert.Equal(2, recsOut);
-        Assert.Equal("", parameters);
+        Assert.Equal(new object[] { "p" }, parameters);
     }
 
     [Fact]
