@@ -8,7 +8,7 @@ namespace KGnNomenBD
 	[ComVisible(true)]
     public interface IKGnNomen
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string server, string servicePath);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
 
@@ -36,8 +36,8 @@ namespace KGnNomenBD
         Object g_data_in;
         Object g_data_out;
         String g_Txterror;
-        String g_valueA;
-        String g_valueB;
+        String g_server;
+        String g_servicePath;
         /// <summary>
         /// Shown to the user when a timeout or dropped connection is reported instead of retried.
         /// </summary>
@@ -54,7 +54,7 @@ namespace KGnNomenBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_servicePath);
             // A result of 1 is a rejected login. ProgramLogin returns 0 with the reason on a
             // communication or timeout failure, so that case throws too instead of retrying the
             // operation on a channel without a login.
@@ -68,11 +68,11 @@ namespace KGnNomenBD
         /// Saves both values so a reconnect can build the same endpoint again. Each call replaces
         /// the current channel with a new one and aborts the old one.
         /// </summary>
-        public void Set_Appserver(String valueA, String valueB)
+        public void Set_Appserver(String server, String servicePath)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            ServiceWrapper<KGnNomenBD.ServiceReference.IKGnNomenWCF> clientService = new ServiceWrapper<KGnNomenBD.ServiceReference.IKGnNomenWCF>(valueA, valueB);
+            g_server = server;
+            g_servicePath = servicePath;
+            ServiceWrapper<KGnNomenBD.ServiceReference.IKGnNomenWCF> clientService = new ServiceWrapper<KGnNomenBD.ServiceReference.IKGnNomenWCF>(server, servicePath);
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
