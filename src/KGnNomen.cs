@@ -86,14 +86,14 @@ namespace KGnNomenBD
             // reported.
             try
 			{
-                object result_token = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (result_token == null)
+                object resultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (resultado == null)
                 {
                     // The caller gets DBNull instead of a null reference, so it always receives a
                     // value it can test.
                     return DBNull.Value;
                 }
-                return result_token;
+                return resultado;
             }
             catch (FaultException vException)
             {
@@ -104,22 +104,22 @@ namespace KGnNomenBD
                 // Only one retry is made. If the retry throws, that exception is not caught by the
                 // handlers below and leaves the method unwrapped.
                 InicializaServer();
-                object result_token = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (result_token == null)
+                object resultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (resultado == null)
                 {
                     return DBNull.Value;
                 }
-                return result_token;
+                return resultado;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object result_token = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (result_token == null)
+                object resultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (resultado == null)
                 {
                     return DBNull.Value;
                 }
-                return result_token;
+                return resultado;
             }
             catch(Exception ex)
             {
@@ -365,9 +365,9 @@ namespace KGnNomenBD
             try
             {
                 object[] pDataOUTCon;
-                int result_token = com.Generic(pDataInOut, out pDataOUTCon);
+                int resultado = com.Generic(pDataInOut, out pDataOUTCon);
                 pDataOUT = pDataOUTCon;
-                return result_token;
+                return resultado;
             }
             catch (FaultException vException)
             {
