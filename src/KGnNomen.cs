@@ -61,7 +61,7 @@ namespace KGnNomenBD
             int resultado = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             if (resultado == 1 || (resultado == 0 && !String.IsNullOrEmpty(g_Txterror)))
             {
-                throw new System.Runtime.InteropServices.COMException(g_Txterror);
+                throw new COMException(g_Txterror);
             }
         }
         /// <summary>
@@ -139,7 +139,7 @@ namespace KGnNomenBD
                 Params = "";
             }
             object[] var_params;
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 var_params = (object[])Params;
             }
@@ -468,8 +468,7 @@ namespace KGnNomenBD
             try
             {
                 object[] pDataInOut = (object[])pDataIN;
-                int resultado = com.GenerarRMT(pDataInOut);
-                return resultado;
+                return com.GenerarRMT(pDataInOut);
             }
             catch (FaultException vException)
             {
